@@ -8,8 +8,9 @@ namespace SmartAudio.JalviLor
 {
     /// <summary>
     /// Installs the speaker-enhancement pages through two first-item callbacks: one adds the main
-    /// page entry, the other adds the equalizer entry under the speakers client. Each guard flag
-    /// makes its page get added at most once, however many times the callbacks fire.
+    /// page entry, the other adds the equalizer and Speakers/Headphones entries under the speakers
+    /// client. Each guard flag makes its page get added at most once, however many times the
+    /// callbacks fire.
     /// </summary>
     public sealed class JalviLorClientFactory : FeatureFactoryBase
     {
@@ -150,6 +151,8 @@ namespace SmartAudio.JalviLor
                     {
                         _JalviLorEQClient.Handler = "Callario Render EQ Page Handler";
                         parentItem.SimpleAddChildItem(_JalviLorEQClient, true, clientManager, category, false);                
+                        _JalviLorSpeakersHeadphonesClient.Handler = "Callario Render Speakers/Headphones Page Handler";
+                        parentItem.SimpleAddChildItem(_JalviLorSpeakersHeadphonesClient, true, clientManager, category, false);
                        
                         SmartAudioLog.Log("JalviLorClientFactory::JalviLorClientFactory_OnAddedNewFeature()", Severity.Info, "JalviLor EQ client installed");
                     }

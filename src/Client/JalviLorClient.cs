@@ -314,17 +314,13 @@ namespace SmartAudio.JalviLor.Client
         }
         
         /// <summary>
-        /// Resets the EQ on/off state from the given settings and selects the "Music" preset. It
+        /// Selects the "Music" preset and resets the EQ on/off state from the given settings. It
         /// returns true even when an exception was caught and logged.
         /// </summary>
         public override bool OnRestoreToDefaults(Core.SmartAudioSettings smartAudioSettings)
         {
             try
             {
-                EQEnable.IsFeatureON = smartAudioSettings.CallarioRenderEqualizer;
-               // Raised explicitly so bound views refresh even if the setter's own notification
-               // did not run because it threw.
-               EQEnable.FirePropertyChanged("IsFeatureON");
                 // "Music" must match an entry in the selector's items, or the combo box shows no
                 // selection.
                 _JalviLorEQProfileSelector.SelectedItem = "Music";
@@ -332,6 +328,11 @@ namespace SmartAudio.JalviLor.Client
                 // selection is re-read.
                 _JalviLorEQProfileSelector.FirePropertyChanged("ItemsCollection");
                 _JalviLorEQProfileSelector.FirePropertyChanged("SelectedItem");
+                // Set after the preset, which makes the driver's preset active, so off stays off.
+                EQEnable.IsFeatureON = smartAudioSettings.CallarioRenderEqualizer;
+               // Raised explicitly so bound views refresh even if the setter's own notification
+               // did not run because it threw.
+               EQEnable.FirePropertyChanged("IsFeatureON");
             }
             catch (System.Exception ex)
             {

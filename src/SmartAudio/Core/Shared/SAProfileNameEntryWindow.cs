@@ -43,6 +43,8 @@ namespace SmartAudio.Core.Shared
             // Snapshot taken before any typing; the rollback paths restore it.
             _currentProfileName = currentProfileSettings.ProfileName;
             _currentProfileSettings = currentProfileSettings;
+            // Set only now: TextChanged writes to _currentProfileSettings.
+            _profileName.Text = _currentProfileName;
            
             InputGestureCollection inputs1 = new InputGestureCollection();
             inputs1.Add(new KeyGesture(Key.Escape));
@@ -159,14 +161,14 @@ namespace SmartAudio.Core.Shared
 
         private void Okay_Click(object sender, RoutedEventArgs e)
         {
+            _currentProfileSettings.ProfileName = _currentProfileSettings.ProfileNameEntered;
             this.DialogResult = true;
             this.Close();
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-            // TextChanged writes only ProfileNameEntered, but ProfileName is still restored in
-            // case the bindings changed it.
+            // TextChanged writes only ProfileNameEntered; ProfileName takes it only on OK or Enter.
             _currentProfileSettings.ProfileName = _currentProfileName;
             DialogResult = false;
             this.Close();
@@ -205,6 +207,7 @@ namespace SmartAudio.Core.Shared
 
         private void AcceptChangesExecute(object sender, ExecutedRoutedEventArgs e)
         {
+            _currentProfileSettings.ProfileName = _currentProfileSettings.ProfileNameEntered;
             DialogResult = true;
             (sender as Window).Close();
         }
