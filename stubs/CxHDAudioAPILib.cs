@@ -1,5 +1,6 @@
 // Stand-in for the audio driver's API (CxHDAudioAPILib), a device that can't be had here. It keeps
-// one equalizer's presets and band gains in memory; only the members that the plug-in calls.
+// one equalizer's presets and band gains in memory, and reads back the custom presets that the
+// registry stand-in saved; only the members that the plug-in calls.
 using System.Collections.Generic;
 
 namespace CxHDAudioAPILib
@@ -27,6 +28,15 @@ namespace CxHDAudioAPILib
         /// EqualizerSettings, so there is one driver state.
         /// </summary>
         public CxHDAudioEqualizer EQProfile { get; set; }
+    }
+
+    /// <summary>
+    /// The custom presets saved in the registry (ID and name), in memory: RegistryUtils.AddCustomEQ
+    /// writes them and the equalizer reads them back, as the driver reads the registry.
+    /// </summary>
+    internal static class SavedCustomEQs
+    {
+        public static readonly SortedList<uint, string> Profiles = new SortedList<uint, string>();
     }
 
     public class CxEQBand
@@ -99,16 +109,25 @@ namespace CxHDAudioAPILib
         }
 
         /// <summary>
-        /// The driver reloads its presets from the registry; this one keeps them in memory, so
-        /// there is nothing to reload.
+        /// Reads the saved custom presets back into this equalizer's list; a saved ID replaces the
+        /// name it had.
         /// </summary>
         public void UpdateEQProfiles()
         {
+            foreach (KeyValuePair<uint, string> profile in SavedCustomEQs.Profiles)
+            {
+                _profiles[profile.Key] = profile.Value;
+            }
         }
 
+        /// <summary>
+        /// Removes the preset from this list and from the saved ones, so a reload does not bring
+        /// it back.
+        /// </summary>
         public void DeleteCustomEQ(string profileName, ushort profileID)
         {
             _profiles.Remove(profileID);
+            SavedCustomEQs.Profiles.Remove(profileID);
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the host program's framework (SmartAudio.Core), which can't be had here: the client
 // tree, the client manager, settings, logging, the endpoint and jack clients, the sample player and
-// the registry helpers. Only the members that the plug-in calls, and the plain members through which
-// the host (the example, a test) raises its callbacks and events.
+// the registry helpers (saved custom presets are kept in memory). Only the members that the plug-in
+// calls, and the plain members through which the host (the example, a test) raises its callbacks
+// and events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -388,7 +389,8 @@ namespace SmartAudio.Core.WinSDKHelpers
     }
 
     /// <summary>
-    /// There is no Windows registry on this machine: IsAvailable says so, and a copy fails.
+    /// There is no Windows registry on this machine: IsAvailable says so, and a copy fails. A saved
+    /// custom preset's ID and name are kept in memory, where the equalizer stand-in reads them.
     /// </summary>
     public static class RegistryUtils
     {
@@ -402,9 +404,13 @@ namespace SmartAudio.Core.WinSDKHelpers
             throw new PlatformNotSupportedException("No Windows registry on this machine");
         }
 
+        /// <summary>
+        /// Saves the preset's name under its ID, replacing the name of an ID saved before; no band
+        /// values are copied, as none are kept.
+        /// </summary>
         public static void AddCustomEQ(RegistryHive sourceHive, RegistryHive destinationHive, string sourceKey, string destinationKey, string profileName, ushort profileID)
         {
-            throw new PlatformNotSupportedException("No Windows registry on this machine");
+            SavedCustomEQs.Profiles[profileID] = profileName;
         }
     }
 }
