@@ -214,6 +214,21 @@ namespace SmartAudio.JalviLor.Client
         }
 
         /// <summary>
+        /// Returns the localized header of the pages
+        /// </summary>
+        public string JalviLorTechnologyName
+        {
+            get { return JalviLorLocalizableStrings.NamedStrings.JalviLorTechnologyName; }
+        }
+        /// <summary>
+        /// Returns the localized description of the pages
+        /// </summary>
+        public string JalviLorDescription
+        {
+            get { return JalviLorLocalizableStrings.NamedStrings.JalviLorDescription; }
+        }
+
+        /// <summary>
         /// Returns the jalviLor endpoint state
         /// </summary>
         public bool PlaybackEndpointAvailable
