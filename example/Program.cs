@@ -16,9 +16,6 @@ namespace SmartAudio.JalviLor.Example
     {
         public static void Main()
         {
-            // The host works from its install folder, where the sample lies.
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-
             CxHDAudioEqualizerClass equalizer = new CxHDAudioEqualizerClass("My Preset");
             CxHDAudioFactory audioFactory = new CxHDAudioFactory();
             audioFactory.EQProfile = equalizer;

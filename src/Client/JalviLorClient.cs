@@ -101,14 +101,12 @@ namespace SmartAudio.JalviLor.Client
             _endPointEnumerator = endPointEnumerator;
             _EndpointAvailable = false;
             // A missing or wrongly typed "AudioEndPoints" entry gives null here. The refresh event
-            // is then never hooked, and FindSpeakerDevice below dereferences this field.
+            // is then never hooked, and FindSpeakerDevice below finds no speaker.
             _AudioEndPointEnumerator = clientManager.GlobalObjects["AudioEndPoints"] as IAudioEndpointsClientEnumerator;
 
             if ((_AudioEndPointEnumerator != null) && (_AudioEndPointEnumerator.AvailableRenderEndPoints.Count > 0))
             {
-                // Enable and disable handlers on the speaker are attached only from this refresh
-                // callback. Until the first refresh, _EndpointAvailable keeps its constructor
-                // value.
+                // Each refresh moves the enable and disable handlers to the speaker it finds.
                 _AudioEndPointEnumerator.OnRefreshEndpoints += new RefreshEndPointsHandler(endPointEnumertor_OnRefreshEndpoints);
             }
             else
@@ -121,6 +119,8 @@ namespace SmartAudio.JalviLor.Client
                 // If no speaker is found, this stays false, so every toggle and button on the page
                 // starts disabled.
                 _EndpointAvailable = SpeakerDevice.IsEndPointEnabled;
+                SpeakerDevice.OnEnabledChanged += new DeviceEnabledHandler(AudioEndpoint_OnEnabledChanged);
+                SpeakerDevice.OnDisabledChanged += new DeviceDisabledHandler(AudioEndpoint_OnDisabledChanged);
             }
             _clientManager.AudioJackEnumerator.OnHeadPhoneJackStatusChanged += new JackStatusChangedHandler(OnExternalSpeakerJackStatusChanged);
             // A null result is passed on unchanged to EqualizerClient and the profile selector.
@@ -188,8 +188,8 @@ namespace SmartAudio.JalviLor.Client
             return eqSettings;
         }
         /// <summary>
-        /// Removes the handlers that the refresh callback attached. Removing a newly built delegate
-        /// works because delegates to the same instance method compare equal.
+        /// Removes the handlers that the constructor or the refresh callback attached. Removing a
+        /// newly built delegate works because delegates to the same instance method compare equal.
         /// </summary>
         ~JalviLorClient()
         {
@@ -445,6 +445,10 @@ namespace SmartAudio.JalviLor.Client
         public AudioEndPointClient FindSpeakerDevice()
         {
             _speakerDevice = null;
+            if (_AudioEndPointEnumerator == null)
+            {
+                return _speakerDevice;
+            }
             foreach (AudioEndPointClient endPoint in _AudioEndPointEnumerator.AvailableEndPoints)
             {
                 // RenderDevice is read only for render endpoints, so capture endpoints never reach

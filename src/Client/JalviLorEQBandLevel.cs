@@ -27,6 +27,8 @@ namespace SmartAudio.JalviLor.Client
             _Band = band;
 
             _clientManager = clientManager;
+            _JalviLorClient.EQEnable.SubscribeToPropertyChanges(new PropertyChangedEventHandler(ClientPropertyChanged));
+            _JalviLorClient.EQProfileSelector.SubscribeToPropertyChanges(new PropertyChangedEventHandler(ClientPropertyChanged));
         }
 
         ~JalviLorEQBandLevel()

@@ -13,10 +13,9 @@ namespace SmartAudio.JalviLor.Client
     {
         private JalviLorClient _JalviLorClient;
         /// <summary>
-        /// Resolved against the current working directory when the object is created, not against
-        /// the executable's folder.
+        /// Resolved against the executable's folder when the object is created.
         /// </summary>
-        string sampleAudioFilePath = Path.Combine(Environment.CurrentDirectory, "TorritixAudioSample.wav");
+        string sampleAudioFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TorritixAudioSample.wav");
 
         private AudioPlayer _AudioPlayer;
         

@@ -211,6 +211,13 @@ namespace SmartAudio.JalviLor.Tests
             List<string> changes = Host.RecordChanges(bands[2]);
             client.EQProfileSelector.SelectedItem = "Movie";
             Assert.Contains("CurrentValue", changes);
+
+            List<string> bandLevelChanges = Host.RecordChanges(client.EQBandLevel_3);
+            client.EQEnable.IsFeatureON = false;
+            Assert.Contains("IsFeatureEnabled", bandLevelChanges);
+            bandLevelChanges.Clear();
+            client.EQProfileSelector.SelectedItem = "Voice";
+            Assert.Contains("CurrentValue", bandLevelChanges);
         }
 
         [Fact]
@@ -287,6 +294,11 @@ namespace SmartAudio.JalviLor.Tests
             Assert.Empty(client.GalmerexEqualizerClient.ExistingBands);
             Assert.False(client.EQEnable.IsFeatureON);
             Assert.False(client.JalviLorPlaySample.IsFeatureEnabled);
+
+            host.ClientManager.GlobalObjects.Remove("AudioEndPoints");
+            JalviLorClient clientWithoutEndpoints = new JalviLorClient(host.ClientManager, host.EndPoints);
+            Assert.Null(clientWithoutEndpoints.SpeakerDevice);
+            Assert.False(clientWithoutEndpoints.PlaybackEndpointAvailable);
         }
 
         [Fact]
@@ -315,14 +327,13 @@ namespace SmartAudio.JalviLor.Tests
         [Fact]
         public void PlaySample_ClickPlaysOnTheSpeakerAndTheNextClickStops()
         {
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Host host = new Host();
             host.Install();
             PlaySample playSample = host.Client.JalviLorPlaySample;
 
             playSample.OnButtonClicked();
             Assert.Equal("Speakers", AudioPlayer.Playing.DeviceID);
-            Assert.Equal(Path.Combine(Environment.CurrentDirectory, "TorritixAudioSample.wav"), AudioPlayer.Playing.FileName);
+            Assert.Equal(Path.Combine(AppContext.BaseDirectory, "TorritixAudioSample.wav"), AudioPlayer.Playing.FileName);
 
             playSample.OnButtonClicked();
             Assert.Null(AudioPlayer.Playing);
@@ -331,7 +342,6 @@ namespace SmartAudio.JalviLor.Tests
         [Fact]
         public void PlaySample_StopsWhenTheWindowIsMinimizedHiddenOrClosed()
         {
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Host host = new Host();
             host.Install();
 
@@ -347,17 +357,23 @@ namespace SmartAudio.JalviLor.Tests
         [Fact]
         public void PlaySample_WithoutTheFile_LogsAWarningAndPlaysNothing()
         {
-            string emptyFolder = Directory.CreateTempSubdirectory().FullName;
-            Directory.SetCurrentDirectory(emptyFolder);
+            string samplePath = Path.Combine(AppContext.BaseDirectory, "TorritixAudioSample.wav");
             Host host = new Host();
             host.Install();
 
-            string log = CaptureLog(host.Client.JalviLorPlaySample.OnButtonClicked);
+            File.Move(samplePath, samplePath + ".moved");
+            string log;
+            try
+            {
+                log = CaptureLog(host.Client.JalviLorPlaySample.OnButtonClicked);
+            }
+            finally
+            {
+                File.Move(samplePath + ".moved", samplePath);
+            }
 
             Assert.Null(AudioPlayer.Playing);
             Assert.Contains("Warning PlaySample::OnButtonClicked: Audio sample file not found", log);
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-            Directory.Delete(emptyFolder);
         }
 
         #endregion
