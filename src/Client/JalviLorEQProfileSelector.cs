@@ -384,7 +384,7 @@ namespace SmartAudio.JalviLor.Client
 
                         // Before a custom preset becomes active, its values are copied into the
                         // speaker and headphone subkeys under its ID.
-                        if (!IsFactoryEQProfile((int)EQPRofileIDSelected))
+                        if (!IsFactoryEQProfile(EQPRofileIDSelected))
                         {
                             // If it's a custom profile, we need to make sure Speaker and Headphone profiles are saved as values too
                             if (RegistryUtils.IsAvailable())
@@ -529,7 +529,7 @@ namespace SmartAudio.JalviLor.Client
             try
             {
 
-                (AudioFactory.EQProfile as ICxHDAudioEqualizer).EQProfileAsUshort = selectedEQProfileId;
+                AudioFactory.EQProfile.EQProfileAsUshort = selectedEQProfileId;
             }
             catch (Exception e)
             {
