@@ -60,7 +60,7 @@ namespace SmartAudio.JalviLor.Client
                     // On means the endpoint is available and the current EQ profile value is
                     // non-zero, so profile 0 always reads as off. A failure reads as off rather
                     // than throwing into the binding.
-                    return IsFeatureEnabled && (_ClientManager.AudioFactory.EQProfile.EQProfileAsUshort != (ushort)0);
+                    return IsFeatureEnabled && (_ClientManager.AudioFactory.EQProfile.EQProfileAsUshort != JalviLorEQProfileSelector.FactoryFlatEQProfileID);
                 }
                 catch (Exception ex)
                 {

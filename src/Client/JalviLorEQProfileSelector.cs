@@ -346,7 +346,7 @@ namespace SmartAudio.JalviLor.Client
                     {
                         // ID 0 is treated as "not yet known", so the getter reads the driver's
                         // current preset; Flat therefore always triggers a driver read.
-                        if(0 == _CurrentProfileID)
+                        if(FactoryFlatEQProfileID == _CurrentProfileID)
                         {
                             UInt16 curEQPresetID = _equalizer.EQProfileAsUshort;
 
@@ -419,7 +419,7 @@ namespace SmartAudio.JalviLor.Client
                         string sCurProfileName = SelectedItem;
 
                         // No SelectedItem change is raised for Flat (ID 0).
-                        if (EQPRofileIDSelected != 0)
+                        if (EQPRofileIDSelected != FactoryFlatEQProfileID)
                         {
                             FirePropertyChanged("SelectedItem");
                         }
@@ -495,7 +495,7 @@ namespace SmartAudio.JalviLor.Client
         /// </summary>
         public UInt16 FindEQPRofileIDBasedOnEQPRofileName(String EQProfileName)
         {
-            UInt16 EQProfileID = 0;
+            UInt16 EQProfileID = FactoryFlatEQProfileID;
 
             foreach (KeyValuePair<string, UInt16> profValue in _JalviLorClient._EQProfileMap)
             {
@@ -523,7 +523,7 @@ namespace SmartAudio.JalviLor.Client
             {
                 // Turning the feature off selects Flat (0) on the driver rather than a separate
                 // off switch.
-                selectedEQProfileId = 0;
+                selectedEQProfileId = FactoryFlatEQProfileID;
             }
 
             try
