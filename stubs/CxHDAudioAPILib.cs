@@ -49,7 +49,7 @@ namespace CxHDAudioAPILib
         }
     }
 
-    public interface ICxHDAudioEqualizer
+    public interface CxHDAudioEqualizer
     {
         ushort EQProfileAsUshort { get; set; }
         uint NumberOfEQs { get; }
@@ -57,10 +57,6 @@ namespace CxHDAudioAPILib
         void EQProfileNameAndID(uint index, out string profileName, out uint profileID);
         void UpdateEQProfiles();
         void DeleteCustomEQ(string profileName, ushort profileID);
-    }
-
-    public interface CxHDAudioEqualizer : ICxHDAudioEqualizer
-    {
     }
 
     public class CxHDAudioEqualizerClass : CxHDAudioEqualizer
